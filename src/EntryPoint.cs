@@ -99,9 +99,7 @@ namespace Plugin
             var restaurant = PluginContext.Operations.GetHostRestaurant();
             item.DefaultTags.Add("RestaurantName", restaurant?.Name);
             item.DefaultTags.Add("DepartmentCode", restaurant?.DepartmentCode);
-            // Unlike the lines above, this dereference has no null check, so a missing host
-            // restaurant throws here and aborts logger setup.
-            item.DefaultTags.Add("CompanyName", restaurant.CompanyName);
+            item.DefaultTags.Add("CompanyName", restaurant?.CompanyName);
             item.DefaultTags.Add("DepartmentId", restaurant?.DepartmentId.ToString());
         }
 

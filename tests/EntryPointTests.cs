@@ -59,6 +59,17 @@ namespace Plugin.Tests
         }
 
         [Fact]
+        public void StartWithoutRestaurantStillLogsTheStart()
+        {
+            SetHost(Till(null));
+
+            new EntryPoint().Dispose();
+
+            Assert.Contains(Lines, line => line.StartsWith("WARN Start project:"));
+            Assert.DoesNotContain(Lines, line => line.StartsWith("ERROR"));
+        }
+
+        [Fact]
         public void ErrorsGoToSentryWithTheHostTagsAndEarlierLinesAsBreadcrumbs()
         {
             SetHost(Till(Cafe));
