@@ -3,7 +3,6 @@
 // MinimumEventLevel is sent to Sentry as an event, one below that and at or above
 // MinimumBreadcrumbLevel becomes a breadcrumb; disposing the sink flushes and closes the SDK.
 using System;
-using Sentry;
 using Sentry.Serilog;
 using Serilog.Configuration;
 using Serilog.Core;

@@ -51,8 +51,7 @@ namespace Plugin.Tests
         {
             SetHost(null);
 
-            var plugin = new EntryPoint();
-            plugin.Dispose();
+            new EntryPoint().Dispose();
 
             Assert.StartsWith("ERROR ", Lines.First());
             Assert.Equal("INFO Plugin stopped.", Lines.Last());
