@@ -105,10 +105,10 @@ namespace Plugin.Tests
                 logger.Error("error");
                 logger.Information("info");
                 logger.Debug("debug");
-                logger.Fatal("fatal");
+                logger.Fatal(exception, "fatal");
             }
 
-            Assert.Equal(new[] { "ERROR failed " + exception, "ERROR error", "INFO info", "WARN debug", "WARN fatal" }, Lines);
+            Assert.Equal(new[] { "ERROR failed " + exception, "ERROR error", "INFO info", "WARN debug", "ERROR fatal " + exception }, Lines);
         }
     }
 }

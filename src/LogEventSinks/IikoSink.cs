@@ -15,14 +15,14 @@ namespace Plugin.LogEventSinks
         }
 
         /// <summary>
-        /// Maps Serilog levels onto the POS log: Error to Error, Information to Info, everything
-        /// else, including Debug, Verbose and Fatal, to Warn.
+        /// Maps Serilog levels onto the POS log: Error and Fatal to Error, Information to Info,
+        /// everything else, including Debug and Verbose, to Warn.
         /// </summary>
         public void Emit(LogEvent logEvent)
         {
             var message = logEvent.RenderMessage(_formatProvider);
 
-            if (logEvent.Level == LogEventLevel.Error)
+            if (logEvent.Level >= LogEventLevel.Error)
             {
                 // Keeps the exception attached when one exists so the POS log records its details.
                 if (logEvent.Exception is not null)
